@@ -337,8 +337,7 @@ namespace Edgewalker
             goalTexture = Content.Load<Texture2D>("goal");
  
             //move the game window to top-left corner
-            System.Windows.Forms.Form gameWindow = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(Window.Handle);
-            gameWindow.Location = new System.Drawing.Point(0, 0);
+            Window.Position = new Point(0, 0);
 
             //load the circle transition effect and set variables
             circleEffect = Content.Load<Effect>("invertCircle");
@@ -384,11 +383,11 @@ namespace Edgewalker
             //take name of file from variable
             if(currentLanguage == "english")
             {
-                languageSReader = new System.IO.StreamReader("content/english.txt");
+                languageSReader = new System.IO.StreamReader("Content/english.txt");
             }
             else
             {
-                languageSReader = new System.IO.StreamReader("content/french.txt");
+                languageSReader = new System.IO.StreamReader("Content/french.txt");
             }
             
             gameTitle = languageSReader.ReadLine();
