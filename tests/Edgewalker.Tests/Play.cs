@@ -62,23 +62,20 @@ namespace Edgewalker.Tests
             Game.Exit();
         }
 
-        // Holds a key for the given number of updates.
-        public static IEnumerable<object> Press(Keys key, int updates = 1)
+        // Holds the keys down for the given number of updates.
+        public static IEnumerable<object> Press(int updates, params Keys[] keys)
         {
-            keyboard.Add(key);
+            keyboard.AddRange(keys);
             for (int i = 0; i < updates; i++)
             {
                 yield return null;
             }
-            keyboard.Remove(key);
+            keyboard.Clear();
         }
 
         public static IEnumerable<object> Wait(int updates)
         {
-            for (int i = 0; i < updates; i++)
-            {
-                yield return null;
-            }
+            return Press(updates);
         }
 
         public static T Get<T>(object owner, string field)
