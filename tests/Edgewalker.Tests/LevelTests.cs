@@ -119,9 +119,11 @@ namespace Edgewalker.Tests
         {
             Assert.True(Play.Run(Script));
 
-            // finishing is set the way touching the finish sets it
+            // finishing is set the way touching the finish sets it; a frame may be drawn before
+            // the level loads, and from level 2 on it draws a background, which InitMap would have set
             IEnumerable<object> Finish(Game1 game, int level, int score)
             {
+                Play.Set(game, "bgMap", Play.Get<int[]>(game, "mapTiles"));
                 Play.Set(game, "currentLevel", level);
                 Play.Set(game, "score", score);
                 Play.Set(game, "loadingLevel", true);
