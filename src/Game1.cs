@@ -741,6 +741,10 @@ namespace Edgewalker
                     ySpeed = jumpSpeed; //reset speed to jump
                     grounded = false; //no longer touching ground
                 }
+                else if (CheckCorners(new Vector2(newPos.X, newPos.Y + 1)))
+                {
+                    grounded = false; //walked off an edge: nothing underfoot, so fall from the next update
+                }
             }
             if (loadingLevel == false)
             {

@@ -22,7 +22,7 @@ namespace Edgewalker.Tests
         }
 
         [Fact]
-        public void PlayerFallsOntoTheFloorRunsUntilAWallAndJumpsOnlyFromTheGround()
+        public void PlayerFallsOntoTheFloorRunsUntilAWallJumpsOnlyFromTheGroundAndFallsOffEdges()
         {
             Assert.True(Play.Run(Script));
 
@@ -41,6 +41,17 @@ namespace Edgewalker.Tests
                 Assert.Equal(new Vector2(228, 1067 - 276), Play.Get<Vector2>(game, "playerPos"));
                 yield return Play.Wait(30);
                 Assert.Equal(new Vector2(228, 1067), Play.Get<Vector2>(game, "playerPos"));
+                Assert.True(Play.Get<bool>(game, "grounded"));
+                // level 2's hill: jump onto its second step, then walk off that step's edge
+                Play.Set(game, "loadingLevel", true);
+                yield return Play.Wait(11);
+                yield return Play.Press(30, Keys.Right);
+                yield return Play.Press(1, Keys.Right, Keys.Up);
+                yield return Play.Press(50, Keys.Right);
+                Assert.Equal(new Vector2(683, 811), Play.Get<Vector2>(game, "playerPos"));
+                yield return Play.Press(20, Keys.Left);
+                yield return Play.Wait(20);
+                Assert.Equal(new Vector2(483, 939), Play.Get<Vector2>(game, "playerPos"));
                 Assert.True(Play.Get<bool>(game, "grounded"));
             }
         }
