@@ -761,8 +761,8 @@ namespace Edgewalker
         private bool CheckCorners(Vector2 newPos)
         {
             //take grid locations (x/y - size) for each corners
-            int topLeft, bottomLeft, topRight, bottomRight;
-            int position1, position2, position3, position4; 
+            int leftColumn, topRow, rightColumn, bottomRow;
+            int topLeft, topRight, bottomLeft, bottomRight; 
             
             //overflow prevention (memory protected crashes)
             if (loadingLevel == true)
@@ -771,19 +771,19 @@ namespace Edgewalker
             }
 
             //set grid locations
-            topLeft = (int)newPos.X / tilePixelSize;
-            topRight = ((int)newPos.X + playerSize - 1) / tilePixelSize; //should be 1 away from end of drawn image
-            bottomLeft = (int)newPos.Y / tilePixelSize;
-            bottomRight = ((int)newPos.Y + playerSize - 1) / tilePixelSize;
+            leftColumn = (int)newPos.X / tilePixelSize;
+            rightColumn = ((int)newPos.X + playerSize - 1) / tilePixelSize; //should be 1 away from end of drawn image
+            topRow = (int)newPos.Y / tilePixelSize;
+            bottomRow = ((int)newPos.Y + playerSize - 1) / tilePixelSize;
 
             // Tile index = column + width * row, matching the row-major layout from InitMap.
-            position1 = topLeft + (mapTileWidth * bottomLeft);
-            position2 = topRight + (mapTileWidth * bottomLeft);
-            position3 = topLeft + (mapTileWidth * bottomRight);
-            position4 = topRight + (mapTileWidth * bottomRight);
+            topLeft = leftColumn + (mapTileWidth * topRow);
+            topRight = rightColumn + (mapTileWidth * topRow);
+            bottomLeft = leftColumn + (mapTileWidth * bottomRow);
+            bottomRight = rightColumn + (mapTileWidth * bottomRow);
             // The bounds test must come before any mapTiles read. Indexes off the map would throw,
             // so this case is treated as death instead.
-            if(position1 < 0 || position2 < 0 || position3 < 0 || position4 < 0 || position1 >= mapTileWidth * mapTileHeight || position2 >= mapTileWidth * mapTileHeight || position3 >= mapTileWidth * mapTileHeight || position4 >= mapTileWidth * mapTileHeight)
+            if(topLeft < 0 || topRight < 0 || bottomLeft < 0 || bottomRight < 0 || topLeft >= mapTileWidth * mapTileHeight || topRight >= mapTileWidth * mapTileHeight || bottomLeft >= mapTileWidth * mapTileHeight || bottomRight >= mapTileWidth * mapTileHeight)
             {
                 //if too high or too far left or right, kill the player!
                 shouldKillPlayer = true;
@@ -791,7 +791,7 @@ namespace Edgewalker
             }
             // A hazard is tested before the finish and the walls, so touching a hazard and the
             // goal in the same move kills rather than wins.
-            if (mapTiles[position1] == (int)TileType.hazard || mapTiles[position3] == (int)TileType.hazard || mapTiles[position2] == (int)TileType.hazard || mapTiles[position4] == (int)TileType.hazard)
+            if (mapTiles[topLeft] == (int)TileType.hazard || mapTiles[bottomLeft] == (int)TileType.hazard || mapTiles[topRight] == (int)TileType.hazard || mapTiles[bottomRight] == (int)TileType.hazard)
             {
                 //kill player on hazard collision
                 shouldKillPlayer = true;
@@ -799,31 +799,31 @@ namespace Edgewalker
             }
             // score rises once per call that touches any sparkly, however many corners share it.
             // The tiles are then cleared so the next call does not count them again.
-            if (mapTiles[position1] == (int)TileType.sparkly || mapTiles[position3] == (int)TileType.sparkly || mapTiles[position2] == (int)TileType.sparkly || mapTiles[position4] == (int)TileType.sparkly)
+            if (mapTiles[topLeft] == (int)TileType.sparkly || mapTiles[bottomLeft] == (int)TileType.sparkly || mapTiles[topRight] == (int)TileType.sparkly || mapTiles[bottomRight] == (int)TileType.sparkly)
             {
                 //pickup sparkly
                 score++;
                 sparklysObtained[currentLevel] = 1;
-                if (mapTiles[position1] == (int)TileType.sparkly)
+                if (mapTiles[topLeft] == (int)TileType.sparkly)
                 {
-                    mapTiles[position1] = (int)TileType.air;
+                    mapTiles[topLeft] = (int)TileType.air;
                 }
-                if (mapTiles[position3] == (int)TileType.sparkly)
+                if (mapTiles[bottomLeft] == (int)TileType.sparkly)
                 {
-                    mapTiles[position3] = (int)TileType.air;
+                    mapTiles[bottomLeft] = (int)TileType.air;
                 }
-                if (mapTiles[position2] == (int)TileType.sparkly)
+                if (mapTiles[topRight] == (int)TileType.sparkly)
                 {
-                    mapTiles[position2] = (int)TileType.air;
+                    mapTiles[topRight] = (int)TileType.air;
                 }
-                if (mapTiles[position4] == (int)TileType.sparkly)
+                if (mapTiles[bottomRight] == (int)TileType.sparkly)
                 {
-                    mapTiles[position4] = (int)TileType.air;
+                    mapTiles[bottomRight] = (int)TileType.air;
                 }
             }
             // Reaching the finish returns true before the wall test, and the level change waits
             // for the next Update.
-            if (mapTiles[position1] == (int)TileType.finish || mapTiles[position3] == (int)TileType.finish || mapTiles[position2] == (int)TileType.finish || mapTiles[position4] == (int)TileType.finish)
+            if (mapTiles[topLeft] == (int)TileType.finish || mapTiles[bottomLeft] == (int)TileType.finish || mapTiles[topRight] == (int)TileType.finish || mapTiles[bottomRight] == (int)TileType.finish)
             {
                 
                 if (loadingLevel == false)
@@ -834,7 +834,7 @@ namespace Edgewalker
                 
                 
             }
-            if (mapTiles[position1] == (int)TileType.wall || mapTiles[position3] == (int)TileType.wall || mapTiles[position2] == (int)TileType.wall || mapTiles[position4] == (int)TileType.wall)
+            if (mapTiles[topLeft] == (int)TileType.wall || mapTiles[bottomLeft] == (int)TileType.wall || mapTiles[topRight] == (int)TileType.wall || mapTiles[bottomRight] == (int)TileType.wall)
             {
                 return false; //a corner is inside a wall. the player is moved back before moving on
             }
