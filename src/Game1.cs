@@ -26,9 +26,7 @@ namespace Edgewalker
         private string gameTitle;
 
         private Sprite pSprite;
-        private Particle particle;
         private ParticleEffect pEffect;
-        private System.Random randomizer;
         
         public SpriteFont graphFont;
 
@@ -362,9 +360,7 @@ namespace Edgewalker
                 new Vector2(pTexture.Width / 2,
                         pTexture.Height / 2));
 
-            particle = new Particle();
             pEffect = new ParticleEffect(graphics.PreferredBackBufferHeight);
-            randomizer = new System.Random();
         
             screen = 0; //start at title screen
             currentLevel = 1; //start at 1
@@ -484,27 +480,6 @@ namespace Edgewalker
         // update particle
         private void UpdateParticle(GameTime gameTime)
         {
-            // set up the particle values when the particle is dead
-            if (particle.IsDead())
-            {
-                int time = 500; //ms
-
-                Vector2 position = new Vector2((graphics.PreferredBackBufferWidth / 2), (graphics.PreferredBackBufferHeight / 2));
-                Vector2 velocity = new Vector2(0.0f, 0.0f);
-                Vector2 acceleration = new Vector2(0, 20);
-                float damping = 0.99f;
-                float angle = 0.0f; 
-                float angularVelocity = 100.0f;
-                float radius = 1.0f; 
-                float size = 1; 
-                float weight = 1.0f; 
-                float thickness = -0.1f; 
-                float spinDegrees = 1.5f;
-                Color color = new Color(randomizer.Next(0, 255), randomizer.Next(0, 255), randomizer.Next(0, 255));
-                Color colorTint = Color.White;
-                int lifeTime = time;
-            }
-
             // makeParticles is a one-shot request. It is cleared here and turned into a time
             // window, and during that window the effect is reinitialised at playerPos on every
             // update.

@@ -23,11 +23,6 @@ namespace Edgewalker
         private Color _color;
         private int _colorScale; //ms to go from color to colorEnd
 
-        //an empty particle. It has no life, so it is dead from the start
-        public Particle()
-        {
-        }
-
         public Particle(Sprite sprite, int life, Vector2 position, Vector2 acceleration, Vector2 rotationAnchor, float scale,
             float rotation, float intensity, float opacity, float red, float blue, float green, float rotationSpeed,
             Color colorEnd, Color color, int colorScale)
