@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,9 +67,6 @@ namespace Edgewalker
             // Half the origin plus 21, so an origin of (200,100) gives (121,71).
             position.X = (((_origin.X) / 2) + 21);
             position.Y = (((_origin.Y) / 2) + 21);
-            Vector2 velocity;
-            velocity.X = 0;
-            velocity.Y = 0;
             // The upper bound is exclusive, so each component falls in -2000..1999.
             Vector2 acceleration = new Vector2(_randomizer.Next(-2000, 2000), _randomizer.Next(-2000, 2000));
             Vector2 rotationAnchor = new Vector2(50, 50);
