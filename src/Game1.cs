@@ -117,13 +117,13 @@ namespace Edgewalker
             sparklyMsUntilNextCel = msPerCel; //start timer at base time
             hazardCurrentCelLocation.X = 0; //each cell is stored side by side keep track of X
             hazardCurrentCelLocation.Y = 0; //each cell is stored side by side. stay at Y zero for now
-            hazardCurrentCelLocation.Width = 128; //all cells are same width
-            hazardCurrentCelLocation.Height = 128; //all cells are same height
+            hazardCurrentCelLocation.Width = tilePixelSize; //all cells are same width
+            hazardCurrentCelLocation.Height = tilePixelSize; //all cells are same height
 
             sparklyCurrentCelLocation.X = 128; //each cell is stored side by side keep track of X
             sparklyCurrentCelLocation.Y = 0; //each cell is stored side by side. stay at Y zero for now
-            sparklyCurrentCelLocation.Width = 128; //all cells are same width
-            sparklyCurrentCelLocation.Height = 128; //all cells are same height
+            sparklyCurrentCelLocation.Width = tilePixelSize; //all cells are same width
+            sparklyCurrentCelLocation.Height = tilePixelSize; //all cells are same height
 
             titleScreenRemainingTime = titleScreenDelay;
             particleEffectTimeLeft = 0;
